@@ -150,7 +150,7 @@ internal static class Branding
     }
 
     /// <summary>
-    /// Writes five files into directory (created if absent, existing files overwritten): the emblem
+    /// Writes four files into directory (created if absent, existing files overwritten): the emblem
     /// sheet, the splash, the main window, and the icon. The windows are constructed but never
     /// shown; only their Content trees are rendered.
     /// </summary>
