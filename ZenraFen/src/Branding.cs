@@ -58,16 +58,16 @@ internal static class Branding
             Source = Image("server-tree-v1.png"),
             Width = size,
             Height = size,
-            Stretch = System.Windows.Media.Stretch.Uniform,
-            Clip = new System.Windows.Media.EllipseGeometry(new(size / 2, size / 2), size / 2, size / 2)
+            Stretch = Stretch.Uniform,
+            Clip = new EllipseGeometry(new(size / 2, size / 2), size / 2, size / 2)
         },
         _ => new Image
         {
             Source = Image("azure-tree-v1.png"),
             Width = size,
             Height = size,
-            Stretch = System.Windows.Media.Stretch.Uniform,
-            Clip = new System.Windows.Media.EllipseGeometry(new(size / 2, size / 2), size / 2, size / 2)
+            Stretch = Stretch.Uniform,
+            Clip = new EllipseGeometry(new(size / 2, size / 2), size / 2, size / 2)
         }
     };
 
@@ -88,14 +88,14 @@ internal static class Branding
         // Children are drawn in insertion order, so the halo comes first and the gem, facets,
         // stem, leaves and sparkle each paint over the earlier ones.
         canvas.Children.Add(new Ellipse { Width = 80, Height = 86, Stroke = Theme.Brush("#A9CAEB"), StrokeThickness = .6, Margin = new Thickness(8,8,0,0), Opacity = .65 });
-        canvas.Children.Add(new System.Windows.Shapes.Path { Data = System.Windows.Media.Geometry.Parse("M48,7 L76,32 70,70 48,96 26,70 20,32 Z"), Fill = gem, Stroke = Theme.Brush("#DDE8FF"), StrokeThickness = 1.5 });
-        canvas.Children.Add(new System.Windows.Shapes.Path { Data = System.Windows.Media.Geometry.Parse("M48,11 L72,34 48,43 24,34 Z"), Fill = System.Windows.Media.Brushes.White, Opacity = .45 });
-        canvas.Children.Add(new System.Windows.Shapes.Path { Data = System.Windows.Media.Geometry.Parse("M48,43 L72,34 67,68 48,90 Z"), Fill = Theme.Brush("#173D66"), Opacity = .4 });
-        canvas.Children.Add(new System.Windows.Shapes.Path { Data = System.Windows.Media.Geometry.Parse("M48,11 V90 M24,34 L48,43 72,34 M29,68 L48,61 67,68"), Stroke = System.Windows.Media.Brushes.White, StrokeThickness = .6, Opacity = .6 });
-        canvas.Children.Add(new System.Windows.Shapes.Path { Data = System.Windows.Media.Geometry.Parse("M48,74 V44 M48,61 Q39,49 32,50 M48,56 Q57,43 64,44 M48,49 Q42,37 40,34"), Stroke = Theme.Brush("#18355B"), StrokeThickness = 3.3 });
+        canvas.Children.Add(new System.Windows.Shapes.Path { Data = Geometry.Parse("M48,7 L76,32 70,70 48,96 26,70 20,32 Z"), Fill = gem, Stroke = Theme.Brush("#DDE8FF"), StrokeThickness = 1.5 });
+        canvas.Children.Add(new System.Windows.Shapes.Path { Data = Geometry.Parse("M48,11 L72,34 48,43 24,34 Z"), Fill = Brushes.White, Opacity = .45 });
+        canvas.Children.Add(new System.Windows.Shapes.Path { Data = Geometry.Parse("M48,43 L72,34 67,68 48,90 Z"), Fill = Theme.Brush("#173D66"), Opacity = .4 });
+        canvas.Children.Add(new System.Windows.Shapes.Path { Data = Geometry.Parse("M48,11 V90 M24,34 L48,43 72,34 M29,68 L48,61 67,68"), Stroke = Brushes.White, StrokeThickness = .6, Opacity = .6 });
+        canvas.Children.Add(new System.Windows.Shapes.Path { Data = Geometry.Parse("M48,74 V44 M48,61 Q39,49 32,50 M48,56 Q57,43 64,44 M48,49 Q42,37 40,34"), Stroke = Theme.Brush("#18355B"), StrokeThickness = 3.3 });
         foreach (var leaf in new[] { "M48,45 C36,44 36,33 37,29 C47,30 51,37 48,45 Z", "M50,48 C50,35 61,32 67,33 C66,43 60,48 50,48 Z", "M41,55 C29,57 27,48 27,44 C35,44 41,47 41,55 Z" })
-            canvas.Children.Add(new System.Windows.Shapes.Path { Data = System.Windows.Media.Geometry.Parse(leaf), Fill = Theme.Brush("#E9FFFF"), Stroke = Theme.Brush("#345B7E"), StrokeThickness = .7 });
-        canvas.Children.Add(new System.Windows.Shapes.Path { Data = System.Windows.Media.Geometry.Parse("M63,23 L64.5,27.5 69,29 64.5,30.5 63,35 61.5,30.5 57,29 61.5,27.5 Z"), Fill = System.Windows.Media.Brushes.White });
+            canvas.Children.Add(new System.Windows.Shapes.Path { Data = Geometry.Parse(leaf), Fill = Theme.Brush("#E9FFFF"), Stroke = Theme.Brush("#345B7E"), StrokeThickness = .7 });
+        canvas.Children.Add(new System.Windows.Shapes.Path { Data = Geometry.Parse("M63,23 L64.5,27.5 69,29 64.5,30.5 63,35 61.5,30.5 57,29 61.5,27.5 Z"), Fill = Brushes.White });
         return new Viewbox { Width = size, Height = size, Child = canvas };
     }
 
@@ -187,11 +187,11 @@ internal static class Branding
         var preview = new Border { Background = Theme.Brush("#0B1830"), Child = panel };
         Save(preview, 1120, 480, System.IO.Path.Combine(directory, "app-emblem-options-v1.png"));
         Save((FrameworkElement)new SplashWindow().Content, 960, 622, System.IO.Path.Combine(directory, "app-splash-v1.png"));
-        var main = new ZenraFen.MainWindow(true);
-        ((System.Windows.Controls.Panel)main.Content).Background = main.Background;
+        var main = new MainWindow(true);
         // Only the content is rendered, not the window frame, so the window's background is copied
         // onto the content panel first; otherwise the areas behind it would stay transparent in
         // the PNG.
+        ((Panel)main.Content).Background = main.Background;
         Save((FrameworkElement)main.Content, (int)main.Width, (int)main.Height - 30, System.IO.Path.Combine(directory, "app-easy-blue-v1.png"));
 
         // ICO file holding a single 256px PNG frame of emblem B.

@@ -21,7 +21,7 @@ internal static class CompatibilityStrip
     public static FrameworkElement Create()
     {
         var panel = new StackPanel { Orientation = Orientation.Horizontal, VerticalAlignment = VerticalAlignment.Center };
-                var label = Theme.Text("WORKS WITH", 9, Theme.Muted, true);
+        var label = Theme.Text("WORKS WITH", 9, Theme.Muted, true);
         label.VerticalAlignment = VerticalAlignment.Center;
         label.Margin = new Thickness(0, 0, 17, 0);
         panel.Children.Add(label);
@@ -50,7 +50,7 @@ internal static class CompatibilityStrip
         var host = new Border { Margin = new Thickness(0, 8, 0, 0), Padding = new Thickness(0, 5, 0, 2) };
         // DownOnly lets the row scale down uniformly when the space is narrower than its natural
         // width, but never enlarges it in wider space.
-        var row = new Viewbox { Stretch = System.Windows.Media.Stretch.Uniform, StretchDirection = StretchDirection.DownOnly, HorizontalAlignment = HorizontalAlignment.Left, Child = panel };
+        var row = new Viewbox { Stretch = Stretch.Uniform, StretchDirection = StretchDirection.DownOnly, HorizontalAlignment = HorizontalAlignment.Left, Child = panel };
         host.Child = row;
         return host;
     }
@@ -61,23 +61,23 @@ internal static class CompatibilityStrip
     /// used; fill, stroke and transforms in the file are dropped, and every path is drawn unfilled
     /// with a 1.6-wide round-capped mint pen.
     /// </summary>
-    private static System.Windows.Controls.Image Icon(string name)
+    private static Image Icon(string name)
     {
-        using var stream = System.Windows.Application.GetResourceStream(new Uri($"pack://application:,,,/Assets/Compatibility/{name}.svg")).Stream;
+        using var stream = Application.GetResourceStream(new Uri($"pack://application:,,,/Assets/Compatibility/{name}.svg")).Stream;
         var document = XDocument.Load(stream);
         var group = new DrawingGroup();
         var pen = new Pen(Theme.Mint, 1.6) { StartLineCap = PenLineCap.Round, EndLineCap = PenLineCap.Round, LineJoin = PenLineJoin.Round };
         foreach (var part in document.Root!.Elements().Where(element => element.Name.LocalName == "path"))
-            group.Children.Add(new GeometryDrawing(null, pen, System.Windows.Media.Geometry.Parse(part.Attribute("d")!.Value)));
+            group.Children.Add(new GeometryDrawing(null, pen, Geometry.Parse(part.Attribute("d")!.Value)));
         // Frozen so the drawing is immutable once built.
         group.Freeze();
-        return new System.Windows.Controls.Image
+        return new Image
         {
             Source = new DrawingImage(group),
             Width = 25,
             Height = 25,
             Margin = new Thickness(0, 0, 6, 0),
-            Stretch = System.Windows.Media.Stretch.Uniform
+            Stretch = Stretch.Uniform
         };
     }
 }
