@@ -29,8 +29,8 @@ public sealed class ControllerCatalog : IDisposable
     private bool disposed;
     private readonly Update update;
     private readonly Enumerate enumerate;
-    private readonly StringForId name;
-    private readonly StringForId path;
+    private readonly StringForId nameForId;
+    private readonly StringForId pathForId;
     private readonly Free free;
     private readonly Quit quit;
     private readonly TypeForId type;
@@ -66,8 +66,8 @@ public sealed class ControllerCatalog : IDisposable
         quit = Function<Quit>("SDL_QuitSubSystem");
         update = Function<Update>("SDL_UpdateJoysticks");
         enumerate = Function<Enumerate>("SDL_GetJoysticks");
-        name = Function<StringForId>("SDL_GetJoystickNameForID");
-        path = Function<StringForId>("SDL_GetJoystickPathForID");
+        nameForId = Function<StringForId>("SDL_GetJoystickNameForID");
+        pathForId = Function<StringForId>("SDL_GetJoystickPathForID");
         free = Function<Free>("SDL_free");
         type = Function<TypeForId>("SDL_GetRealGamepadTypeForID");
         isGamepad = Function<IsGamepad>("SDL_IsGamepad");
@@ -83,7 +83,7 @@ public sealed class ControllerCatalog : IDisposable
         }
     }
 
-    public System.Collections.Generic.IReadOnlyList<InputDevice> Read()
+    public IReadOnlyList<InputDevice> Read()
     {
         ObjectDisposedException.ThrowIf(disposed, this);
         // Refreshing first makes the id list below reflect devices attached or removed since the
@@ -102,8 +102,8 @@ public sealed class ControllerCatalog : IDisposable
             {
                 // Ids are 32-bit entries, so the entry at index 2 starts at byte offset 8.
                 var id = (uint)Marshal.ReadInt32(pointer, index * sizeof(int));
-                var name = Marshal.PtrToStringUTF8(this.name(id)) ?? "Controller";
-                var path = Marshal.PtrToStringUTF8(this.path(id)) ?? "";
+                var name = Marshal.PtrToStringUTF8(nameForId(id)) ?? "Controller";
+                var path = Marshal.PtrToStringUTF8(pathForId(id)) ?? "";
                 var rawType = type(id);
                 var connectionState = ControllerConnection.Unknown;
                 // A failed open is not cached, so that id is retried on the next Read and reports
@@ -117,7 +117,7 @@ public sealed class ControllerCatalog : IDisposable
                 // The key comes from the device path when there is one; otherwise from name and
                 // id, for example "Pad:7".
                 result.Add(new InputDevice(DeviceCatalog.Key(path.Length > 0 ? path : $"{name}:{id}"), InputKind.Controller,
-                    name, [], ControllerIdentity.XInputSlot(path), rawType is >= 0 and <= 12 ? (ControllerFamily)rawType : ControllerFamily.Unknown, connectionState, isGamepad(id) != 0));
+                    name, [], ControllerIdentity.XInputSlot(path), rawType is >= 0 and <= (int)ControllerFamily.Steam ? (ControllerFamily)rawType : ControllerFamily.Unknown, connectionState, isGamepad(id) != 0));
             }
             // The ids are read a second time to find which cached handles belong to devices that
             // are gone.
